@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class PhotoFrame : MonoBehaviour {
+
+    void OnEnable() {
+    }
+}

@@ -34,7 +34,7 @@ public class CompeticaoInfo
     /// takes every round and tecnica -1 takes every technique. Returns "index#count#" pairs, then
     /// six named totals, each ending in "#".
     /// </summary>
-    public string getTotalPontosRound(int round, int tecnica)
+    public string getTotalPontosRound(int round, int tecnica = -1)
     {
         string subLuta = this.luta;
 

@@ -40,7 +40,7 @@ public class PanelCadUsuarioCtrl : MonoBehaviour {
 		strcommand = strcommand.Replace("#LANGUAGE_ID#", Application.systemLanguage.ToString());
 		strcommand = strcommand.Replace("#EMAIL_ID#", UserInfo.getUserInfo().email);
 		strcommand = strcommand.Replace("#USER_NOME#", UserInfo.getUserInfo().fullName);
-		strcommand = strcommand.Replace("#SCOUT_VERSIO#", PlatformConfig.applicationVersion);
+		strcommand = strcommand.Replace("#SCOUT_VERSION#", PlatformConfig.applicationVersion);
 		PanelLoadingController.Show();
 		// The loading overlay is hidden first in every response path. Only a STATUS of SUCCESS
 		// counts as registered.

@@ -397,9 +397,9 @@ public class PanelLutaIndividual : MonoBehaviour {
     }
 
     public void onButtonIniciaPausaClicked() {
-        // Start is refused while the first label still reads "Atleta 1" or is empty, meaning no
+        // Start is refused while the first label still reads the localized "Atleta 1" or is empty, meaning no
         // athlete was saved through onButtonGravarClicked.
-        if (lbAtaque.text == "Atleta 1" || lbAtaque.text == string.Empty) {
+        if (lbAtaque.text == LocalizationManager.GetText("MSG_ATLETA") + "1" || lbAtaque.text == string.Empty) {
             MessageDialogCreator.ShowMessageDialog(
                 PlatformConfig.applicationName,
                 LocalizationManager.GetText("MSG_SELECAO_ATLETA_NECESSARIO"),

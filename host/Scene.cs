@@ -1,0 +1,387 @@
+// The start: it does the host's part that Unity would do. It builds the scene in code, activates it, runs the
+// frame loop, carries out typed commands and prints what a person would see.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class Scene
+{
+    private readonly Dictionary<string, GameObject> objects = new Dictionary<string, GameObject>();
+    private GameObject root;
+
+    /// <summary>Settings (environment) point the server at this machine.</summary>
+    public static Scene Build()
+    {
+        string server = Environment.GetEnvironmentVariable("SCOUT_URL_BASE") ?? "http://127.0.0.1:8085";
+        PlatformConfig.urlBase = server;
+        PlatformConfig.urlDebugBase = Environment.GetEnvironmentVariable("SCOUT_URL_DEBUG_BASE") ?? server;
+        Scene scene = new Scene();
+        scene.Create();
+        scene.root.SetActive(true);
+        FrameLoop.Run(1f);
+        return scene;
+    }
+
+    public GameObject this[string name] { get { return objects[name]; } }
+
+    private void Create()
+    {
+        root = new GameObject("Scene");
+        root.SetActive(false);
+        Transform r = root.transform;
+
+        LocalizationManager localization = Add<LocalizationManager>(r, "LocalizationManager");
+        localization.listOfLocalizationFiles = new TextAsset[] { Data("Localization/en.json"), Data("Localization/pt.json") };
+        localization.listOfTextNod = new ListOfTextNod();
+        Add<InAppManager>(r, "InAppManager").textAssetProductCatalog = Data("ProductCatalog.json");
+        Add<RallaZaAPI>(r, "RallaZaAPI");
+        Add<RallaZaMobileAPI>(r, "RallaZaMobileAPI");
+
+        PanelLoadingController loading = Add<PanelLoadingController>(r, "PanelLoading");
+        loading.panelLoading = Node(loading.transform, "Loading", false);
+        Label(loading.panelLoading.transform, "spinner", "*").gameObject.AddComponent<RotateGameObject>().axisSpeed = new Vector3(0, 0, -180);
+
+        MessageDialogCreator dialog = Add<MessageDialogCreator>(r, "MessageDialog");
+        dialog.panelDialog = Node(dialog.transform, "Dialog", false);
+        dialog.title = Label(dialog.panelDialog.transform, "title", "");
+        dialog.message = Label(dialog.panelDialog.transform, "message", "");
+        dialog.buttonOk = Btn(dialog.panelDialog.transform, "onButtonOkClicked", "OK");
+        dialog.buttonCancel = Btn(dialog.panelDialog.transform, "onButtonCancelClicked", "Cancel");
+
+        PanelManager manager = Add<PanelManager>(r, "PanelManager");
+        manager.listOfPanels = new List<GameObject>();
+        foreach (Func<Transform, MonoBehaviour> panel in new Func<Transform, MonoBehaviour>[] {
+            Login, Menu, Atleta, Evento, Luta, Usuario, Configuracao, Relatorio, Assinatura })
+        {
+            GameObject go = panel(r).gameObject;
+            go.SetActive(false);
+            manager.listOfPanels.Add(go);
+        }
+    }
+
+    private MonoBehaviour Login(Transform r)
+    {
+        PanelLoginCtrl c = Add<PanelLoginCtrl>(r, "PanelLogin");
+        c.IFLogin = Field(c.transform, "IFLogin", "Login");
+        c.IFPassword = Field(c.transform, "IFPassword", "Senha");
+        c.buttonLogin = Btn(c.transform, "onButtonLoginClicked", "Entrar");
+        return c;
+    }
+
+    private MonoBehaviour Menu(Transform r)
+    {
+        PanelMenuActionCtrl c = Add<PanelMenuActionCtrl>(r, "PanelMenuAction");
+        string[] buttons = { "onButtonCadAtletaClicked", "Atletas", "onButtonCadEventoClicked", "Eventos", "onButtonIndividualClicked", "Individual",
+            "onButtonLutaClicked", "Luta", "onButtonArbitroClicked", "Árbitro", "onButtonUsuarioClicked", "Usuário",
+            "onButtonConfiguracaoClicked", "Configuração", "onButtonReportClicked", "Relatórios", "onButtonBackClicked", "Assinatura" };
+        for (int i = 0; i < buttons.Length; i += 2)
+            Btn(c.transform, buttons[i], buttons[i + 1]);
+        return c;
+    }
+
+    private MonoBehaviour Atleta(Transform r)
+    {
+        PanelCadAtletaCtrl c = Add<PanelCadAtletaCtrl>(r, "PanelCadastroAtleta");
+        c.nomeAtleta = Field(c.transform, "nomeAtleta", "Nome");
+        c.dtNascto = Field(c.transform, "dtNascto", "Nascimento");
+        c.dtNascto.gameObject.AddComponent<InputFieldMaskDate>().messageBoxLabel = Label(c.transform, "mensagemData", "");
+        c.peso = Field(c.transform, "peso", "Peso");
+        c.categoria = Field(c.transform, "categoria", "Categoria");
+        c.fotoAtleta = Node(c.transform, "fotoAtleta", true).AddComponent<Image>();
+        c.defaultPicture = Sprite.Create(new Texture2D(128, 128), new Rect(0, 0, 128, 128), new Vector2(0.5f, 0.5f));
+        c.pontuacao = Label(c.transform, "pontuacao", "");
+        foreach (string[] b in new[] { "onButtonPreviusAtleta", "<", "onButtonNextAtleta", ">", "onButtonGravarAtletaClicked", "Gravar",
+            "onButtonDeletarAtletaClicked", "Apagar", "OnButtonCapturaFotoClicked", "Capturar foto", "OnButtonBackClicked", "Voltar" }.Chunk(2))
+            Btn(c.transform, b[0], b[1]);
+
+        PanelCapturePhotoController p = Add<PanelCapturePhotoController>(c.transform, "PanelCapturePhoto");
+        p.gameObject.SetActive(false);
+        c.panelCaptura = p;
+        p.debug = Label(p.transform, "debug", "");
+        p.preview = p.GetComponent<RectTransform>();
+        p.sketch = Node(p.transform, "sketch", false);
+        CameraController camera = Add<CameraController>(p.transform, "camera");
+        camera.gameObject.SetActive(false);
+        camera.photoFrame = Node(camera.transform, "photoFrame", true).AddComponent<RawImage>();
+        p.cameraController = camera.gameObject;
+        p.photoFrame = camera.photoFrame.transform;
+        Btn(p.transform, "OnButtonCapturePhotoClicked", "Capturar");
+        Btn(p.transform, "OnButtonChangeCameraClicked", "Trocar câmera");
+        p.buttonNext = Btn(p.transform, "OnButtonNextClicked", "Próximo");
+        p.buttonBack = Btn(p.transform, "OnButtonBackClicked", "Voltar");
+        return c;
+    }
+
+    private MonoBehaviour Evento(Transform r)
+    {
+        PanelCadastroCtrl c = Add<PanelCadastroCtrl>(r, "PanelCadastroEvento");
+        c.nomeEvento = Field(c.transform, "nomeEvento", "Nome");
+        c.nivelEvento = Field(c.transform, "nivelEvento", "Nível");
+        c.anoEvento = Field(c.transform, "anoEvento", "Ano");
+        foreach (string[] b in new[] { "onButtonPreviusEvent", "<", "onButtonNextEvent", ">", "onButtonGravarEventoClicked", "Gravar",
+            "onButtonDeletarEventoClicked", "Apagar", "OnButtonBackClicked", "Voltar" }.Chunk(2))
+            Btn(c.transform, b[0], b[1]);
+        return c;
+    }
+
+    private MonoBehaviour Luta(Transform r)
+    {
+        PanelLutaIndividual c = Add<PanelLutaIndividual>(r, "PanelLutaIndividual");
+        c.lbAtaque = Label(c.transform, "lbAtaque", "");
+        Btn(c.lbAtaque.transform, "onLabelAtletaCliked", "Escolher");
+        c.lbContraAtaque = Label(c.transform, "lbContraAtaque", "");
+        c.lbOponente = Label(c.transform, "lbOponente", "");
+        c.tempo = Field(c.transform, "tempo", null);
+        c.tempo.gameObject.AddComponent<InputFieldMaskHora>().messageBoxLabel = Label(c.transform, "mensagemHora", "");
+        c.round = Field(c.transform, "round", null);
+        c.slider = Node(c.transform, "slider", true).AddComponent<Slider>();
+        c.buttonIniciaPause = Btn(c.transform, "onButtonIniciaPausaClicked", "");
+        c.buttonAtaque = Enumerable.Range(0, 9).Select(i => Btn(c.transform, "onButtonAtaqueClicked " + i, "")).ToArray();
+        c.buttonContraAtaque = Enumerable.Range(0, 9).Select(i => Btn(c.transform, "onButtonContraAtaqueClicked " + i, "")).ToArray();
+        c.buttonFalta = Enumerable.Range(0, 6).Select(i => Btn(c.transform, i < 3 ? "onButtonFaltaDClicked " + i : "onButtonFaltaEClicked " + (i - 3), "")).ToArray();
+        Btn(c.transform, "onButtonBackClicked", "Voltar");
+
+        c.panelAtleta = Node(c.transform, "panelAtleta", false);
+        c.nomeAtletaDd = Node(c.panelAtleta.transform, "nomeAtletaDd", true).AddComponent<Dropdown>();
+        c.nomeEventoDd = Node(c.panelAtleta.transform, "nomeEventoDd", true).AddComponent<Dropdown>();
+        c.ifNomeOponente = Field(c.panelAtleta.transform, "ifNomeOponente", "Oponente");
+        c.ifPesoAtleta = Field(c.panelAtleta.transform, "ifPesoAtleta", "Peso");
+        Btn(c.panelAtleta.transform, "onButtonGravarClicked", "Gravar");
+        Btn(c.panelAtleta.transform, "onButtonLimpaClicked", "Cancelar");
+
+        c.panelFinal = Node(c.transform, "panelFinal", false);
+        c.resumo = Label(c.panelFinal.transform, "resumo", "");
+        c.iftotalPontos = Field(c.panelFinal.transform, "iftotalPontos", "Total");
+        c.tgVencedor = Node(c.panelFinal.transform, "tgVencedor", true).AddComponent<Toggle>();
+        Btn(c.panelFinal.transform, "onButtonFecharFinalClicked", "Fechar");
+        return c;
+    }
+
+    private MonoBehaviour Usuario(Transform r)
+    {
+        PanelCadUsuarioCtrl c = Add<PanelCadUsuarioCtrl>(r, "PanelCadUsuario");
+        c.nome = Field(c.transform, "nome", "Nome");
+        c.eMail = Field(c.transform, "eMail", "E-mail");
+        c.celular = Field(c.transform, "celular", "Celular");
+        c.celular.gameObject.AddComponent<InputFieldMaskPhone>();
+        Btn(c.transform, "onButtonGravarClicked", "Gravar");
+        Btn(c.transform, "OnButtonBackClicked", "Voltar");
+        return c;
+    }
+
+    private MonoBehaviour Configuracao(Transform r)
+    {
+        PanelConfiguracaoCtrl c = Add<PanelConfiguracaoCtrl>(r, "PanelConfiguracao");
+        c.paneis = Enumerable.Range(0, 6).Select(i => Node(c.transform, "aba" + i, i == 0)).ToArray();
+        c.tecnica = new InputField[72];
+        c.descricao = new InputField[72];
+        for (int i = 0; i < 72; i++)
+        {
+            c.tecnica[i] = Field(c.paneis[i / 12].transform, "tecnica[" + i + "]", null);
+            c.descricao[i] = Field(c.paneis[i / 12].transform, "descricao[" + i + "]", null);
+        }
+        for (int i = 0; i < 6; i++)
+            Btn(c.transform, "onButtonAbaClicked " + i, "Aba " + (i + 1));
+        foreach (string[] b in new[] { "onButtonProximoClicked", "Próximo", "onButtonGravarClicked", "Gravar", "onButtonLimparClicked", "Limpar",
+            "onButtonResetarClicked", "Resetar", "onButtonBackClicked", "Voltar" }.Chunk(2))
+            Btn(c.transform, b[0], b[1]);
+        return c;
+    }
+
+    private MonoBehaviour Relatorio(Transform r)
+    {
+        PanelSelectReportCtrl c = Add<PanelSelectReportCtrl>(r, "PanelSelectReport");
+        c.competicaoDd = Node(c.transform, "competicaoDd", true).AddComponent<Dropdown>();
+        c.roundRelatorio = Field(c.transform, "roundRelatorio", "Round (0 = todos)");
+        Btn(c.transform, "onButtonGerarClicked", "Gerar");
+        c.relatorio = Label(c.transform, "relatorio", "");
+        Btn(c.transform, "onButtonBackClicked", "Voltar");
+        return c;
+    }
+
+    private MonoBehaviour Assinatura(Transform r)
+    {
+        PanelBuySubscriptionCtrl c = Add<PanelBuySubscriptionCtrl>(r, "PanelBuySubscription");
+        c.assinaturaAtual = Label(c.transform, "assinaturaAtual", "");
+        foreach (string[] b in new[] { "onButtonStandardClicked", "Standard", "onButtonPremiumClicked", "Premium",
+            "onButtonRestoreClicked", "Restaurar", "onButtonBackClicked", "Voltar" }.Chunk(2))
+            Btn(c.transform, b[0], b[1]);
+        return c;
+    }
+
+    private static TextAsset Data(string file)
+    {
+        return new TextAsset(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Data", file)));
+    }
+
+    private T Add<T>(Transform parent, string name) where T : MonoBehaviour, new()
+    {
+        GameObject go = Node(parent, name, true);
+        objects[name] = go;
+        return go.AddComponent<T>();
+    }
+
+    private static GameObject Node(Transform parent, string name, bool active)
+    {
+        GameObject go = new GameObject(name);
+        go.SetActive(active);
+        go.transform.SetParent(parent, false);
+        return go;
+    }
+
+    private static Text Label(Transform parent, string name, string text)
+    {
+        Text label = Node(parent, name, true).AddComponent<Text>();
+        label.text = text;
+        return label;
+    }
+
+    private static Button Btn(Transform parent, string name, string text)
+    {
+        Button button = Node(parent, name, true).AddComponent<Button>();
+        Label(button.transform, "Text", text);
+        return button;
+    }
+
+    /// <summary>An input field with its text component and, where the field has one, its floating label.</summary>
+    private static InputField Field(Transform parent, string name, string label)
+    {
+        InputField field = Node(parent, name, true).AddComponent<InputField>();
+        field.textComponent = Label(field.transform, "Text", "");
+        if (label != null)
+            field.gameObject.AddComponent<InputFieldAnimator>().rectTransformLabel = Label(field.transform, "Label", label).GetComponent<RectTransform>();
+        return field;
+    }
+
+    /// <summary>Carries out one typed command, lets a frame pass and returns what the screen shows.</summary>
+    public string Execute(string command)
+    {
+        string[] words = command.Trim().Split(' ', 3);
+        try
+        {
+            switch (words[0])
+            {
+                case "click": Click(words[1], words.Length > 2 ? words[2] : null); break;
+                case "type": Type(FieldOf<InputField>(words[1]), words.Length > 2 ? words[2] : string.Empty); break;
+                case "select": FieldOf<Dropdown>(words[1]).value = int.Parse(words[2]); break;
+                case "toggle": FieldOf<Toggle>(words[1]).isOn = words[2] == "on"; break;
+                case "wait": FrameLoop.Run(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture)); break;
+                default: return "unknown command: " + command + "\n";
+            }
+        }
+        catch (Exception e) when (e is KeyNotFoundException || e is IndexOutOfRangeException || e is FormatException || e is ArgumentException)
+        {
+            return "cannot do: " + command + " (" + e.Message + ")\n";
+        }
+        FrameLoop.Run(FrameLoop.frameTime);
+        return Screen();
+    }
+
+    private void Click(string target, string argument)
+    {
+        string[] parts = target.Split('.');
+        foreach (MonoBehaviour script in objects[parts[0]].GetComponents<MonoBehaviour>())
+        {
+            MethodInfo method = script.GetType().GetMethod(parts[1], BindingFlags.Public | BindingFlags.Instance);
+            if (method != null)
+            {
+                method.Invoke(script, argument == null ? null : new object[] { int.Parse(argument) });
+                return;
+            }
+        }
+        throw new KeyNotFoundException(target);
+    }
+
+    /// <summary>As a person types: a tap on the field, the text, then the end of the edit.</summary>
+    private static void Type(InputField field, string text)
+    {
+        InputFieldAnimator animator = field.GetComponent<InputFieldAnimator>();
+        if (animator != null)
+            animator.OnInputFieldClicked();
+        field.text = text;
+        field.onEndEdit.Invoke(field.text);
+    }
+
+    /// <summary>OBJECT.FIELD or OBJECT.FIELD[INDEX]: a public field of the object's script.</summary>
+    private T FieldOf<T>(string target) where T : class
+    {
+        string[] parts = target.Split('.', '[', ']');
+        foreach (MonoBehaviour script in objects[parts[0]].GetComponents<MonoBehaviour>())
+        {
+            FieldInfo field = script.GetType().GetField(parts[1]);
+            if (field == null)
+                continue;
+            object value = field.GetValue(script);
+            return value is Array array ? (T)array.GetValue(int.Parse(parts[2])) : (T)value;
+        }
+        throw new KeyNotFoundException(target);
+    }
+
+    /// <summary>The active panel, each visible label, field (as its mask shows it), button, photo, and the open dialog.</summary>
+    public string Screen()
+    {
+        StringBuilder screen = new StringBuilder();
+        screen.Append("== ").Append(PanelManager.lastPanelAccess).Append('\n');
+        if (PanelManager.lastPanelAccess != null && objects.ContainsKey(PanelManager.lastPanelAccess))
+            Print(objects[PanelManager.lastPanelAccess], screen, 1);
+        foreach (string overlay in new[] { "PanelLoading", "MessageDialog" })
+        {
+            if (objects[overlay].transform.GetChild(0).gameObject.activeSelf)
+            {
+                screen.Append("-- ").Append(overlay).Append('\n');
+                Print(objects[overlay].transform.GetChild(0).gameObject, screen, 1);
+            }
+        }
+        return screen.ToString();
+    }
+
+    private static void Print(GameObject go, StringBuilder screen, int depth)
+    {
+        if (!go.activeInHierarchy)
+            return;
+        string indent = new string(' ', depth * 2);
+        string line = null;
+        bool children = true;
+        InputField field = go.GetComponent<InputField>();
+        Button button = go.GetComponent<Button>();
+        Text text = go.GetComponent<Text>();
+        Image image = go.GetComponent<Image>();
+        RawImage raw = go.GetComponent<RawImage>();
+        Dropdown dropdown = go.GetComponent<Dropdown>();
+        if (field != null)
+        {
+            Text mask = field.GetComponentsInChildren<Text>().FirstOrDefault(t => t.name == "TextMask");
+            line = go.name + ": [" + (mask != null ? mask.text : field.text) + "]" + (field.interactable ? "" : " (locked)");
+            children = false;
+        }
+        else if (button != null)
+        {
+            line = "<" + go.name + "> " + button.GetComponentInChildren<Text>().text + (button.interactable ? "" : " (disabled)");
+            children = false;
+        }
+        else if (dropdown != null)
+            line = go.name + ": " + string.Join(" | ", dropdown.options.Select((o, i) => (i == dropdown.value ? "*" : "") + i + " " + o.text));
+        else if (go.GetComponent<Toggle>() != null)
+            line = go.name + ": " + (go.GetComponent<Toggle>().isOn ? "on" : "off");
+        else if (go.GetComponent<Slider>() != null)
+            line = go.name + ": " + go.GetComponent<Slider>().value + "/" + go.GetComponent<Slider>().maxValue;
+        else if (image != null && image.sprite != null)
+            line = go.name + ": photo " + image.sprite.texture.width + "x" + image.sprite.texture.height;
+        else if (raw != null && raw.texture != null)
+            line = go.name + ": picture " + raw.texture.width + "x" + raw.texture.height;
+        else if (text != null && text.text != string.Empty && text.color.a > 0)
+            line = go.name + ": " + text.text.Replace("\n", "\n" + indent + "  ");
+        if (line != null)
+            screen.Append(indent).Append(line).Append('\n');
+        if (children)
+        {
+            for (int i = 0; i < go.transform.childCount; i++)
+                Print(go.transform.GetChild(i).gameObject, screen, depth + 1);
+        }
+    }
+}

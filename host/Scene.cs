@@ -155,6 +155,7 @@ public class Scene
         Btn(c.panelAtleta.transform, "onButtonLimpaClicked", "Cancelar");
 
         c.panelFinal = Node(c.transform, "panelFinal", false);
+        Label(c.panelFinal.transform, "titulo", "").gameObject.AddComponent<Localization>().key = "MSG_RESUMO";
         c.resumo = Label(c.panelFinal.transform, "resumo", "");
         c.iftotalPontos = Field(c.panelFinal.transform, "iftotalPontos", "Total");
         c.tgVencedor = Node(c.panelFinal.transform, "tgVencedor", true).AddComponent<Toggle>();

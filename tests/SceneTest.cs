@@ -16,6 +16,7 @@ public abstract class CleanTest
         Environment.SetEnvironmentVariable("SCOUT_PREFS", Path.Combine(Path.GetTempPath(), "scout-tests-" + Environment.ProcessId + ".prefs"));
         Environment.SetEnvironmentVariable("SCOUT_CAMERA", null);
         Environment.SetEnvironmentVariable("SCOUT_URL_DEBUG_BASE", null);
+        Environment.SetEnvironmentVariable("LANGUAGE", "en");
         PlayerPrefs.DeleteAll();
         UserInfo.getUserInfo().clearData();
         ChuteDescricao.getChuteDescricao().clearData();

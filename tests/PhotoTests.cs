@@ -52,11 +52,12 @@ public class PhotoTests : SceneTest
     }
 
     [Fact]
-    public void NoFaceStoresTheWholeFrameAndShowsTheMessage()
+    public void NoFaceStoresTheWholeFrameAndShowsTheMessageAndTheNextCameraPlays()
     {
-        string screen = Capture(null);
+        string screen = Capture("no-picture.jpg:" + face);
         Assert.Contains("message: " + LocalizationManager.GetText("MSG_FACE_NOT_FOUND") + "\n", screen);
         using Image photo = Image.Load(Convert.FromBase64String(Stored()));
         Assert.Contains("photoFrame: picture " + photo.Width + "x" + photo.Height + "\n", screen);
+        Assert.Contains("photoFrame: picture 160x200\n", Run("click PanelCapturePhoto.OnButtonChangeCameraClicked"));
     }
 }

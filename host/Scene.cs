@@ -76,11 +76,9 @@ public class Scene
     private MonoBehaviour Menu(Transform r)
     {
         PanelMenuActionCtrl c = Add<PanelMenuActionCtrl>(r, "PanelMenuAction");
-        string[] buttons = { "onButtonCadAtletaClicked", "Atletas", "onButtonCadEventoClicked", "Eventos", "onButtonIndividualClicked", "Individual",
+        Buttons(c.transform, "onButtonCadAtletaClicked", "Atletas", "onButtonCadEventoClicked", "Eventos", "onButtonIndividualClicked", "Individual",
             "onButtonLutaClicked", "Luta", "onButtonArbitroClicked", "Árbitro", "onButtonUsuarioClicked", "Usuário",
-            "onButtonConfiguracaoClicked", "Configuração", "onButtonReportClicked", "Relatórios", "onButtonBackClicked", "Assinatura" };
-        for (int i = 0; i < buttons.Length; i += 2)
-            Btn(c.transform, buttons[i], buttons[i + 1]);
+            "onButtonConfiguracaoClicked", "Configuração", "onButtonReportClicked", "Relatórios", "onButtonBackClicked", "Assinatura");
         return c;
     }
 
@@ -95,9 +93,8 @@ public class Scene
         c.fotoAtleta = Node(c.transform, "fotoAtleta", true).AddComponent<Image>();
         c.defaultPicture = Sprite.Create(new Texture2D(128, 128), new Rect(0, 0, 128, 128), new Vector2(0.5f, 0.5f));
         c.pontuacao = Label(c.transform, "pontuacao", "");
-        foreach (string[] b in new[] { "onButtonPreviusAtleta", "<", "onButtonNextAtleta", ">", "onButtonGravarAtletaClicked", "Gravar",
-            "onButtonDeletarAtletaClicked", "Apagar", "OnButtonCapturaFotoClicked", "Capturar foto", "OnButtonBackClicked", "Voltar" }.Chunk(2))
-            Btn(c.transform, b[0], b[1]);
+        Buttons(c.transform, "onButtonPreviusAtleta", "<", "onButtonNextAtleta", ">", "onButtonGravarAtletaClicked", "Gravar",
+            "onButtonDeletarAtletaClicked", "Apagar", "OnButtonCapturaFotoClicked", "Capturar foto", "OnButtonBackClicked", "Voltar");
 
         PanelCapturePhotoController p = Add<PanelCapturePhotoController>(c.transform, "PanelCapturePhoto");
         p.gameObject.SetActive(false);
@@ -123,9 +120,8 @@ public class Scene
         c.nomeEvento = Field(c.transform, "nomeEvento", "Nome");
         c.nivelEvento = Field(c.transform, "nivelEvento", "Nível");
         c.anoEvento = Field(c.transform, "anoEvento", "Ano");
-        foreach (string[] b in new[] { "onButtonPreviusEvent", "<", "onButtonNextEvent", ">", "onButtonGravarEventoClicked", "Gravar",
-            "onButtonDeletarEventoClicked", "Apagar", "OnButtonBackClicked", "Voltar" }.Chunk(2))
-            Btn(c.transform, b[0], b[1]);
+        Buttons(c.transform, "onButtonPreviusEvent", "<", "onButtonNextEvent", ">", "onButtonGravarEventoClicked", "Gravar",
+            "onButtonDeletarEventoClicked", "Apagar", "OnButtonBackClicked", "Voltar");
         return c;
     }
 
@@ -188,9 +184,8 @@ public class Scene
         }
         for (int i = 0; i < 6; i++)
             Btn(c.transform, "onButtonAbaClicked " + i, "Aba " + (i + 1));
-        foreach (string[] b in new[] { "onButtonProximoClicked", "Próximo", "onButtonGravarClicked", "Gravar", "onButtonLimparClicked", "Limpar",
-            "onButtonResetarClicked", "Resetar", "onButtonBackClicked", "Voltar" }.Chunk(2))
-            Btn(c.transform, b[0], b[1]);
+        Buttons(c.transform, "onButtonProximoClicked", "Próximo", "onButtonGravarClicked", "Gravar", "onButtonLimparClicked", "Limpar",
+            "onButtonResetarClicked", "Resetar", "onButtonBackClicked", "Voltar");
         return c;
     }
 
@@ -209,9 +204,8 @@ public class Scene
     {
         PanelBuySubscriptionCtrl c = Add<PanelBuySubscriptionCtrl>(r, "PanelBuySubscription");
         c.assinaturaAtual = Label(c.transform, "assinaturaAtual", "");
-        foreach (string[] b in new[] { "onButtonStandardClicked", "Standard", "onButtonPremiumClicked", "Premium",
-            "onButtonRestoreClicked", "Restaurar", "onButtonBackClicked", "Voltar" }.Chunk(2))
-            Btn(c.transform, b[0], b[1]);
+        Buttons(c.transform, "onButtonStandardClicked", "Standard", "onButtonPremiumClicked", "Premium",
+            "onButtonRestoreClicked", "Restaurar", "onButtonBackClicked", "Voltar");
         return c;
     }
 
@@ -240,6 +234,13 @@ public class Scene
         Text label = Node(parent, name, true).AddComponent<Text>();
         label.text = text;
         return label;
+    }
+
+    /// <summary>Buttons from pairs: the method each calls (its name), then its text.</summary>
+    private static void Buttons(Transform parent, params string[] pairs)
+    {
+        for (int i = 0; i < pairs.Length; i += 2)
+            Btn(parent, pairs[i], pairs[i + 1]);
     }
 
     private static Button Btn(Transform parent, string name, string text)

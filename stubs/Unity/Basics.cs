@@ -70,14 +70,8 @@ namespace UnityEngine
     public static class SystemInfo
     {
         /// <summary>Stable on one machine: a hash of the machine's id.</summary>
-        public static string deviceUniqueIdentifier
-        {
-            get
-            {
-                string machine = File.Exists("/etc/machine-id") ? File.ReadAllText("/etc/machine-id").Trim() : Environment.MachineName;
-                return Convert.ToHexString(SHA1.HashData(Encoding.UTF8.GetBytes(machine))).ToLowerInvariant();
-            }
-        }
+        public static readonly string deviceUniqueIdentifier = Convert.ToHexString(SHA1.HashData(Encoding.UTF8.GetBytes(
+            File.Exists("/etc/machine-id") ? File.ReadAllText("/etc/machine-id").Trim() : Environment.MachineName))).ToLowerInvariant();
 
         public static string deviceModel
         {

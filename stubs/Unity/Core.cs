@@ -281,17 +281,21 @@ namespace UnityEngine
                 Call(method, this, null);
         }
 
+        private static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
+
+        /// <summary>Looked up once a type, as the frame loop asks for every script's Update on every frame.</summary>
         internal static MethodInfo FindMethod(Type type, string methodName, int parameters)
         {
-            for (; type != null; type = type.BaseType)
+            MethodInfo found;
+            if (methods.TryGetValue((type, methodName, parameters), out found))
+                return found;
+            for (Type t = type; t != null && found == null; t = t.BaseType)
             {
-                foreach (MethodInfo method in type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    if (method.Name == methodName && method.GetParameters().Length == parameters)
-                        return method;
-                }
+                found = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                    .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == parameters);
             }
-            return null;
+            methods[(type, methodName, parameters)] = found;
+            return found;
         }
 
         /// <summary>As in Unity, an exception in a script is logged and the frame goes on.</summary>

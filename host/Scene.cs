@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -23,7 +24,7 @@ public class Scene
         Scene scene = new Scene();
         scene.Create();
         scene.root.SetActive(true);
-        FrameLoop.Run(1f);
+        Pass(1f);
         return scene;
     }
 
@@ -129,7 +130,7 @@ public class Scene
     {
         PanelLutaIndividual c = Add<PanelLutaIndividual>(r, "PanelLutaIndividual");
         c.lbAtaque = Label(c.transform, "lbAtaque", "");
-        Btn(c.lbAtaque.transform, "onLabelAtletaCliked", "Escolher");
+        Btn(c.lbAtaque.transform, "onLabelAtletaCliked 0", "Escolher");
         c.lbContraAtaque = Label(c.transform, "lbContraAtaque", "");
         c.lbOponente = Label(c.transform, "lbOponente", "");
         c.tempo = Field(c.transform, "tempo", null);
@@ -260,43 +261,116 @@ public class Scene
         return field;
     }
 
-    /// <summary>Carries out one typed command, lets a frame pass and returns what the screen shows.</summary>
+    /// <summary>
+    /// Carries out one typed command, as a person would on what the screen shows, lets a frame pass and returns what
+    /// the screen shows then. An exception in the app's handler is logged and the program goes on, as in Unity.
+    /// </summary>
     public string Execute(string command)
     {
         string[] words = command.Trim().Split(' ', 3);
+        Action action;
         try
         {
-            switch (words[0])
-            {
-                case "click": Click(words[1], words.Length > 2 ? words[2] : null); break;
-                case "type": Type(FieldOf<InputField>(words[1]), words.Length > 2 ? words[2] : string.Empty); break;
-                case "select": FieldOf<Dropdown>(words[1]).value = int.Parse(words[2]); break;
-                case "toggle": FieldOf<Toggle>(words[1]).isOn = words[2] == "on"; break;
-                case "wait": FrameLoop.Run(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture)); break;
-                default: return "unknown command: " + command + "\n";
-            }
+            action = Command(words);
         }
-        catch (Exception e) when (e is KeyNotFoundException || e is IndexOutOfRangeException || e is FormatException || e is ArgumentException)
+        catch (Exception e) when (e is KeyNotFoundException || e is IndexOutOfRangeException || e is FormatException || e is InvalidCastException
+            || e is InvalidOperationException)
         {
             return "cannot do: " + command + " (" + e.Message + ")\n";
+        }
+        if (action == null)
+            return "unknown command: " + command + "\n";
+        try
+        {
+            action();
+        }
+        catch (Exception e)
+        {
+            Debug.LogError(e is TargetInvocationException ? e.InnerException : e);
         }
         FrameLoop.Run(FrameLoop.frameTime);
         return Screen();
     }
 
-    private void Click(string target, string argument)
+    /// <summary>What the command does, once it is seen to act on what is on the screen.</summary>
+    private Action Command(string[] words)
+    {
+        switch (words[0])
+        {
+            case "click":
+                return Click(words[1], words.Length > 2 ? words[2] : null);
+            case "type":
+                InputField field = Shown(FieldOf<InputField>(words[1]));
+                string text = words.Length > 2 ? words[2] : string.Empty;
+                return () => Type(field, text);
+            case "select":
+                Dropdown dropdown = Shown(FieldOf<Dropdown>(words[1]));
+                int index = int.Parse(words[2]);
+                if (index < 0 || index >= dropdown.options.Count)
+                    throw new InvalidOperationException("no such option: " + index);
+                return () => dropdown.value = index;
+            case "toggle":
+                Toggle toggle = Shown(FieldOf<Toggle>(words[1]));
+                bool on = words[2] == "on";
+                return () => toggle.isOn = on;
+            case "wait":
+                float seconds = float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture);
+                return () => Pass(seconds);
+            default:
+                return null;
+        }
+    }
+
+    /// <summary>
+    /// Time passes on the frame loop and, up to about a second, on the system clock too, which the app reads for a
+    /// double tap and a fight's date.
+    /// </summary>
+    private static void Pass(float seconds)
+    {
+        FrameLoop.Run(seconds);
+        Thread.Sleep(TimeSpan.FromSeconds(Math.Min(seconds, 1f)));
+    }
+
+    /// <summary>A tap on the button that the screen lists under OBJECT as &lt;METHOD [INT]&gt;: the method of OBJECT's script.</summary>
+    private Action Click(string target, string argument)
     {
         string[] parts = target.Split('.');
-        foreach (MonoBehaviour script in objects[parts[0]].GetComponents<MonoBehaviour>())
+        GameObject owner = objects[parts[0]];
+        string name = argument == null ? parts[1] : parts[1] + " " + argument;
+        Button button = owner.GetComponentsInChildren<Button>().FirstOrDefault(b => b.name == name && Owner(b.gameObject) == owner);
+        if (button == null)
+            throw new KeyNotFoundException("no such button: " + name);
+        Shown(button);
+        object[] arguments = argument == null ? new object[0] : new object[] { int.Parse(argument) };
+        foreach (MonoBehaviour script in owner.GetComponents<MonoBehaviour>())
         {
             MethodInfo method = script.GetType().GetMethod(parts[1], BindingFlags.Public | BindingFlags.Instance);
-            if (method != null)
-            {
-                method.Invoke(script, argument == null ? null : new object[] { int.Parse(argument) });
-                return;
-            }
+            if (method == null)
+                continue;
+            if (method.GetParameters().Length != arguments.Length)
+                throw new InvalidOperationException(parts[1] + " takes " + method.GetParameters().Length + " argument(s)");
+            return () => method.Invoke(script, arguments);
         }
         throw new KeyNotFoundException(target);
+    }
+
+    /// <summary>The nearest named object above: the one whose script a button calls.</summary>
+    private GameObject Owner(GameObject go)
+    {
+        Transform parent = go.transform.parent;
+        while (!objects.ContainsValue(parent.gameObject))
+            parent = parent.parent;
+        return parent.gameObject;
+    }
+
+    /// <summary>Only what is shown (active in the hierarchy) and interactable can be used.</summary>
+    private static T Shown<T>(T selectable) where T : Selectable
+    {
+        if (!selectable.gameObject.activeInHierarchy)
+            throw new InvalidOperationException("not on the screen");
+        if (!selectable.interactable)
+            throw new InvalidOperationException(selectable is InputField ? "locked" : "disabled");
+        return selectable;
     }
 
     /// <summary>As a person types: a tap on the field, the text, then the end of the edit.</summary>

@@ -145,16 +145,16 @@ public class StartTests : SceneTest
         LoggedIn("click PanelMenuAction.onButtonConfiguracaoClicked");
         Assert.Contains("tecnica[0]: [BD]", Run());
         Assert.Contains("tecnica[12]: [C-BD]", Run("click PanelConfiguracao.onButtonProximoClicked"));
-        Run("type PanelConfiguracao.tecnica[0] XX", "click PanelConfiguracao.onButtonGravarClicked");
+        Run("type PanelConfiguracao.tecnica[12] XX", "click PanelConfiguracao.onButtonGravarClicked");
         Assert.Contains(T("MSG_CONFIGURACAO_GRAVA"), Run());
         ChuteDescricao.getChuteDescricao().load();
-        Assert.Equal("XX", ChuteDescricao.getChuteDescricao().tecnica[0]);
+        Assert.Equal("XX", ChuteDescricao.getChuteDescricao().tecnica[12]);
 
         Run("click MessageDialog.onButtonOkClicked", "click PanelConfiguracao.onButtonLimparClicked");
         Assert.Contains("tecnica[12]: []", Run());
-        Assert.Equal("XX", ChuteDescricao.getChuteDescricao().tecnica[0]);
-        Run("click PanelConfiguracao.onButtonResetarClicked", "click PanelConfiguracao.onButtonAbaClicked 0");
-        Assert.Contains("tecnica[0]: [BD]", Run());
+        Assert.Equal("XX", ChuteDescricao.getChuteDescricao().tecnica[12]);
+        Run("click PanelConfiguracao.onButtonResetarClicked", "click PanelConfiguracao.onButtonAbaClicked 1");
+        Assert.Contains("tecnica[12]: [C-BD]", Run());
     }
 
     [Fact]
@@ -164,13 +164,17 @@ public class StartTests : SceneTest
         SaveAthleteAndEvent();
         Run("click PanelMenuAction.onButtonIndividualClicked");
         Assert.Contains(T("MSG_SELECAO_ATLETA_NECESSARIO"), Run("click PanelLutaIndividual.onButtonIniciaPausaClicked"));
-        Run("click MessageDialog.onButtonOkClicked");
+        Assert.StartsWith("cannot do: click PanelLutaIndividual.onButtonAtaqueClicked 3 (disabled)",
+            Run("click MessageDialog.onButtonOkClicked", "click PanelLutaIndividual.onButtonAtaqueClicked 3"));
+        Assert.StartsWith("cannot do", Run("click PanelLutaIndividual.onLabelAtletaCliked 0", "select PanelLutaIndividual.nomeAtletaDd 1"));
+        Assert.Equal(0, Scene["PanelLutaIndividual"].GetComponent<PanelLutaIndividual>().nomeAtletaDd.value);
+        Assert.Empty(UserInfo.getUserInfo().competicao);
         Assert.Contains("lbContraAtaque: Bia", ChooseAthlete());
         Assert.Contains("tempo: [01:58]", Run("click PanelLutaIndividual.onButtonIniciaPausaClicked", "wait 2"));
-        Run("click PanelLutaIndividual.onButtonAtaqueClicked 1", "click PanelLutaIndividual.onButtonAtaqueClicked 1",
-            "click PanelLutaIndividual.onButtonContraAtaqueClicked 1", "click PanelLutaIndividual.onButtonFaltaDClicked 0");
+        Run("click PanelLutaIndividual.onButtonAtaqueClicked 0", "click PanelLutaIndividual.onButtonAtaqueClicked 1", "click PanelLutaIndividual.onButtonAtaqueClicked 1",
+            "wait 1", "click PanelLutaIndividual.onButtonAtaqueClicked 1", "click PanelLutaIndividual.onButtonContraAtaqueClicked 1", "click PanelLutaIndividual.onButtonFaltaDClicked 0");
         CompeticaoInfo fight = UserInfo.getUserInfo().competicao.Single();
-        Assert.Equal("1-01:58-1#PONTO#1-01:58-13#1-01:58-9#", fight.luta);
+        Assert.Equal("1-01:58-0#1-01:58-1#PONTO#1-01:57-1#1-01:57-13#1-01:57-9#", fight.luta);
         Assert.Equal(58, fight.peso);
 
         string screen = Run("wait 121");

@@ -87,9 +87,8 @@ public class CompeticaoInfo
                 if (tecnica == -1 || tecnica == myTecnica)
                 {
                     ativo = true;
-                    // Technique types 2 and 4 are fouls. They are counted before the PONTO check,
-                    // so a PONTO suffix on a foul is not consumed here and gets read as the next
-                    // record.
+                    // Technique types 2 and 4 are fouls. They never carry a PONTO suffix: a tap
+                    // after a foul logs a new record.
                     if (getTipoTecnica(myTecnica) == 2 || getTipoTecnica(myTecnica) == 4)
                     {
                         faltaT[myTecnica] += 1;
@@ -147,8 +146,7 @@ public class CompeticaoInfo
         int totalFaltaD = 0;
         int totalFaltaE = 0;
 
-        // These counters count distinct technique indices that have at least one hit, not hits.
-        // Two scoring kicks of the same attack technique add 1 to ATAQUE_PONTO.
+        // These counters add the hits of every technique index of their type.
         for (int iPT = 0; iPT < pontosT.Length; iPT++)
         {
             if (pontosT[iPT] > 0)
@@ -156,16 +154,16 @@ public class CompeticaoInfo
                 switch (getTipoTecnica(iPT))
                 {
                     case 1:
-                        totalPontosAA++;
+                        totalPontosAA += pontosT[iPT];
                         break;
                     case 2:
-                        totalFaltaD++;
+                        totalFaltaD += pontosT[iPT];
                         break;
                     case 3:
-                        totalPontosCA++;
+                        totalPontosCA += pontosT[iPT];
                         break;
                     case 4:
-                        totalFaltaE++;
+                        totalFaltaE += pontosT[iPT];
                         break;
                 }
 
@@ -180,16 +178,16 @@ public class CompeticaoInfo
                 switch (getTipoTecnica(iTT))
                 {
                     case 1:
-                        totalTecnicaA++;
+                        totalTecnicaA += tecnicaT[iTT];
                         break;
                     case 2:
-                        totalFaltaD++;
+                        totalFaltaD += tecnicaT[iTT];
                         break;
                     case 3:
-                        totalTecnicaCA++;
+                        totalTecnicaCA += tecnicaT[iTT];
                         break;
                     case 4:
-                        totalFaltaE++;
+                        totalFaltaE += tecnicaT[iTT];
                         break;
                 }
 
@@ -206,16 +204,16 @@ public class CompeticaoInfo
                 switch (getTipoTecnica(iTT))
                 {
                     case 1:
-                        totalTecnicaA++;
+                        totalTecnicaA += faltaT[iTT];
                         break;
                     case 2:
-                        totalFaltaD++;
+                        totalFaltaD += faltaT[iTT];
                         break;
                     case 3:
-                        totalTecnicaCA++;
+                        totalTecnicaCA += faltaT[iTT];
                         break;
                     case 4:
-                        totalFaltaE++;
+                        totalFaltaE += faltaT[iTT];
                         break;
                 }
 

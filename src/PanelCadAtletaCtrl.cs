@@ -148,8 +148,7 @@ public class PanelCadAtletaCtrl : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Removes the first athlete whose name matches, then the competitions with that name. Adjacent
-	/// matching competitions can be skipped, because removal shifts the list.
+	/// Removes the first athlete whose name matches, its photo, then the competitions with that name.
 	/// </summary>
 	private void apagaAtleta(object data)
 	{
@@ -158,9 +157,10 @@ public class PanelCadAtletaCtrl : MonoBehaviour {
 		{
 			if(atletas[ind].name == nomeAtleta.text)
 			{
+				PlayerPrefs.DeleteKey("PHOTO_"+atletas[ind].id);
 				UserInfo.getUserInfo().atletas.Remove(atletas[ind]);
 				var competicoes = UserInfo.getUserInfo().competicao;
-				for(int ind2 = 0; ind2 < competicoes.Count; ind2++)
+				for(int ind2 = competicoes.Count - 1; ind2 >= 0; ind2--)
 				{
 					if(competicoes[ind2].nome == nomeAtleta.text)
 					{

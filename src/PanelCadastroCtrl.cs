@@ -2,8 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Panel that shows the saved events one at a time and lets the user add or delete them. The
-/// browsing index is not reset on enable, so it can point past the list after deletions.
+/// Panel that shows the saved events one at a time and lets the user add or delete them.
 /// </summary>
 public class PanelCadastroCtrl : MonoBehaviour {
 
@@ -14,6 +13,8 @@ public class PanelCadastroCtrl : MonoBehaviour {
 	
 	void OnEnable()
 	{
+		// Each time the panel opens, browsing starts again at the first event.
+		indiceEventoAtual = 0;
 		if(nomeEvento != null && nivelEvento != null && anoEvento != null)
 		{
 			var eventos = UserInfo.getUserInfo().eventos;
@@ -109,10 +110,9 @@ public class PanelCadastroCtrl : MonoBehaviour {
 			{
 				UserInfo.getUserInfo().eventos.Remove(eventos[ind]);
 				var competicoes = UserInfo.getUserInfo().competicao;
-				for(int ind2 = 0; ind2 < competicoes.Count; ind2++)
+				// Walks backward, so removing an entry skips none.
+				for(int ind2 = competicoes.Count - 1; ind2 >= 0; ind2--)
 				{
-					// Removing while walking forward skips the entry that slides into the removed
-					// slot, so two adjacent matches leave the second one in place.
 					if(competicoes[ind2].nomeEvento == nomeEvento.text)
 					{
 						UserInfo.getUserInfo().competicao.Remove(competicoes[ind2]);

@@ -373,6 +373,7 @@ public class PanelLutaIndividual : MonoBehaviour {
 
     public void onButtonGenericoFaltaClicked(int ataque, int indice) {
         UserInfo.getUserInfo().competicao[indAtleta].luta += round.text + "-" + tempo.text + "-" + (ataque + indice) + "#";
+        lastAtaque = ataque + indice;
     }
 
     public void onButtonAtaqueClicked(int indice) {

@@ -239,9 +239,13 @@ public class UserInfo
 
         AtletaInfo atleta = new AtletaInfo();
         atleta.name = nome;
-        // The id is the list position at insert time and is used by recuperaAtleta(int). Names
+        // The id is one no saved athlete has, and is used by recuperaAtleta(int). Names
         // must be unique: a duplicate returns false and nothing is saved.
         atleta.id = atletas.Count;
+        while (recuperaAtleta(atleta.id) != null)
+        {
+            atleta.id++;
+        }
         atleta.categoria = categoria;
         atleta.dtNascto = dtNascto;
         atleta.peso = peso;

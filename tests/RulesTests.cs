@@ -16,7 +16,7 @@ public class RulesTests : CleanTest
     {
         CompeticaoInfo luta = new CompeticaoInfo { luta = Luta, tipo = "PanelLutaIndividual", timeFull = "02:00" };
 
-        Assert.Equal("0#2#12#1#1#1#12#1#9#1#21#1#ATAQUE_PONTO=1#CONTRA_ATAQUE_PONTO=1#ATAQUE_TECNICO=1#"
+        Assert.Equal("0#2#12#1#1#1#12#1#9#1#21#1#ATAQUE_PONTO=2#CONTRA_ATAQUE_PONTO=1#ATAQUE_TECNICO=1#"
             + "CONTRA_ATAQUE_TECNICO=1#FALTA_D=1#FALTA_E=1#", luta.getTotalPontosRound(0));
         Assert.Equal("12#1#12#1#21#1#ATAQUE_PONTO=0#CONTRA_ATAQUE_PONTO=1#ATAQUE_TECNICO=0#"
             + "CONTRA_ATAQUE_TECNICO=1#FALTA_D=0#FALTA_E=1#", luta.getTotalPontosRound(2));

@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -81,13 +83,21 @@ public class StartTests : SceneTest
         Assert.Contains("dtNascto: [01/02/2000]", screen);
 
         UserInfo.getUserInfo().competicao.Add(new CompeticaoInfo { nome = "Ana" });
+        UserInfo.getUserInfo().competicao.Add(new CompeticaoInfo { nome = "Ana" });
+        string photo = Convert.ToBase64String(File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "data", "face.jpg")));
+        PlayerPrefs.SetString("PHOTO_0", photo);
+        PlayerPrefs.SetString("PHOTO_1", photo);
         Run("click PanelCadastroAtleta.onButtonDeletarAtletaClicked");
         Assert.Contains(T("MSG_APAGAR_ATLETAS_SUCESSO"), Run("click MessageDialog.onButtonOkClicked"));
         Assert.Equal(new[] { "Bia" }, UserInfo.getUserInfo().getListNomeAtleta());
         Assert.Empty(UserInfo.getUserInfo().competicao);
+        Assert.Empty(PlayerPrefs.GetString("PHOTO_0"));
 
-        Run("click MessageDialog.onButtonOkClicked", "type PanelCadastroAtleta.nomeAtleta Caio", "click PanelCadastroAtleta.onButtonGravarAtletaClicked",
-            "click MessageDialog.onButtonOkClicked", "type PanelCadastroAtleta.nomeAtleta Duda", "click PanelCadastroAtleta.onButtonGravarAtletaClicked",
+        Run("click MessageDialog.onButtonOkClicked", "type PanelCadastroAtleta.nomeAtleta Caio", "click PanelCadastroAtleta.onButtonGravarAtletaClicked");
+        screen = Run("click MessageDialog.onButtonOkClicked", "click PanelCadastroAtleta.onButtonNextAtleta");
+        Assert.Contains("nomeAtleta: [Caio]", screen);
+        Assert.Contains("fotoAtleta: photo 128x128\n", screen);
+        Run("type PanelCadastroAtleta.nomeAtleta Duda", "click PanelCadastroAtleta.onButtonGravarAtletaClicked",
             "click MessageDialog.onButtonOkClicked");
         Assert.Contains(T("MSG_COMPRA_NECESSARIA").Split('\n')[0], Run("type PanelCadastroAtleta.nomeAtleta Eva", "click PanelCadastroAtleta.onButtonGravarAtletaClicked"));
         Assert.Equal(3, UserInfo.getUserInfo().atletas.Count);
@@ -102,11 +112,12 @@ public class StartTests : SceneTest
                 "click MessageDialog.onButtonOkClicked");
         Assert.Contains(T("MSG_EVENTO_JA_CADASTRADO"), Run("click PanelCadastroEvento.onButtonGravarEventoClicked"));
         Assert.Equal(0, UserInfo.getUserInfo().eventos[0].ano);
-        Run("click MessageDialog.onButtonOkClicked", "click PanelCadastroEvento.OnButtonBackClicked");
+        Run("click MessageDialog.onButtonOkClicked", "click PanelCadastroEvento.onButtonNextEvent", "click PanelCadastroEvento.OnButtonBackClicked");
 
         Assert.Contains("nomeEvento: [Open]", Run("click PanelMenuAction.onButtonCadEventoClicked"));
         Assert.Contains("nomeEvento: [Copa]", Run("click PanelCadastroEvento.onButtonNextEvent"));
         UserInfo.getUserInfo().competicao.Add(new CompeticaoInfo { nome = "Ana", nomeEvento = "Copa" });
+        UserInfo.getUserInfo().competicao.Add(new CompeticaoInfo { nome = "Bia", nomeEvento = "Copa" });
         Run("click PanelCadastroEvento.onButtonDeletarEventoClicked");
         Assert.Contains(T("MSG_APAGAR_EVENTOS_SUCESSO"), Run("click MessageDialog.onButtonOkClicked"));
         Assert.Equal(new[] { "Open" }, UserInfo.getUserInfo().getListNomeEvento());
@@ -172,13 +183,15 @@ public class StartTests : SceneTest
         Assert.Contains("lbContraAtaque: Bia", ChooseAthlete());
         Assert.Contains("tempo: [01:58]", Run("click PanelLutaIndividual.onButtonIniciaPausaClicked", "wait 2"));
         Run("click PanelLutaIndividual.onButtonAtaqueClicked 0", "click PanelLutaIndividual.onButtonAtaqueClicked 1", "click PanelLutaIndividual.onButtonAtaqueClicked 1",
-            "wait 1", "click PanelLutaIndividual.onButtonAtaqueClicked 1", "click PanelLutaIndividual.onButtonContraAtaqueClicked 1", "click PanelLutaIndividual.onButtonFaltaDClicked 0");
+            "wait 1", "click PanelLutaIndividual.onButtonContraAtaqueClicked 1", "click PanelLutaIndividual.onButtonAtaqueClicked 1",
+            "click PanelLutaIndividual.onButtonFaltaDClicked 0", "click PanelLutaIndividual.onButtonAtaqueClicked 1");
         CompeticaoInfo fight = UserInfo.getUserInfo().competicao.Single();
-        Assert.Equal("1-01:58-0#1-01:58-1#PONTO#1-01:57-1#1-01:57-13#1-01:57-9#", fight.luta);
+        Assert.Equal("1-01:58-0#1-01:58-1#PONTO#1-01:57-13#1-01:57-1#1-01:57-9#1-01:57-1#", fight.luta);
         Assert.Equal(58, fight.peso);
 
         string screen = Run("wait 121");
         Assert.Contains(T("MSG_ATAQUE_PONTO") + "1", screen);
+        Assert.Contains(T("MSG_ATAQUE") + "3", screen);
         Assert.Contains(T("MSG_CONTRA_ATAQUE") + "1", screen);
         Assert.Contains(T("MSG_TOTAL_FALTA") + "1", screen);
         Assert.Contains("round: [2]", Run("click MessageDialog.onButtonCancelClicked"));

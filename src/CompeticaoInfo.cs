@@ -87,11 +87,16 @@ public class CompeticaoInfo
                 if (tecnica == -1 || tecnica == myTecnica)
                 {
                     ativo = true;
-                    // Technique types 2 and 4 are fouls. They never carry a PONTO suffix: a tap
-                    // after a foul logs a new record.
+                    // Technique types 2 and 4 are fouls. A tap after a foul logs a new record, so a
+                    // PONTO suffix after a foul comes only from fights logged before that; it is passed over.
                     if (getTipoTecnica(myTecnica) == 2 || getTipoTecnica(myTecnica) == 4)
                     {
                         faltaT[myTecnica] += 1;
+                        if (subLuta.StartsWith("PONTO"))
+                        {
+                            iPos = subLuta.IndexOf("#");
+                            subLuta = subLuta.Substring(++iPos);
+                        }
                     }
                     else if (subLuta.Length > 0)
                     {
@@ -118,12 +123,16 @@ public class CompeticaoInfo
                 }
             }
 
-            // Skipped records lose everything up to the next "#", plus one "PONTO...#" suffix if
-            // present, so the loop stays aligned on record boundaries.
+            // Skipped records lose everything up to the next "#" (a record of the round was already
+            // read above), plus one "PONTO...#" suffix if present, so the loop stays aligned on record
+            // boundaries.
             if (!ativo)
             {
-                iPos = subLuta.IndexOf("#");
-                subLuta = subLuta.Substring(++iPos);
+                if (round != 0 && myRound != round)
+                {
+                    iPos = subLuta.IndexOf("#");
+                    subLuta = subLuta.Substring(++iPos);
+                }
 
                 if (subLuta.Length > 0)
                 {
@@ -335,15 +344,16 @@ public class CompeticaoInfo
         string timeStr = string.Empty;
         int myTecnica = 0;
 
-        // Counts are kept for at most 50 buckets. With timeFull 10:00 and interval 10 there are
-        // 60, and a late bucket would go out of range.
-        pontosT = new int[50];
-        tecnicaT = new int[50];
-        faltaT = new int[50];
+        string[] intervalLabels = getIntervalLabels(timeFull,interval);
+
+        // One bucket per label, so the last bucket (events in the final part of an interval, up to
+        // 00:00) is in range for any timeFull and interval.
+        pontosT = new int[intervalLabels.Length];
+        tecnicaT = new int[intervalLabels.Length];
+        faltaT = new int[intervalLabels.Length];
 
         int myTime = 0;
         int tempo = getSecundsTimeLine(timeFull);
-        string[] intervalLabels = getIntervalLabels(timeFull,interval);
 
         while (subLuta.Length > 0)
         {
@@ -414,8 +424,11 @@ public class CompeticaoInfo
 
             if (!ativo)
             {
-                iPos = subLuta.IndexOf("#");
-                subLuta = subLuta.Substring(++iPos);
+                if (round != 0 && myRound != round)
+                {
+                    iPos = subLuta.IndexOf("#");
+                    subLuta = subLuta.Substring(++iPos);
+                }
 
                 if (subLuta.Length > 0)
                 {

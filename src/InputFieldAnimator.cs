@@ -28,7 +28,7 @@ public class InputFieldAnimator : MonoBehaviour {
     }
 
     public void MoveLabel(bool up) {
-        iTween.Stop();
+        iTween.Stop(rectTransformLabel.gameObject);
         Vector2 targetPosition = up ? targetPositionUp : targetPositionDown;
         iTween.ValueTo(rectTransformLabel.gameObject, iTween.Hash(
                                             "from", rectTransformLabel.anchoredPosition,

@@ -70,7 +70,13 @@ public class InputFieldMaskDate : MonoBehaviour
         int[] dms = { 31, 28, 31, 30, 31, 30, 31, 31, 30, 31, 30, 31 };
 
         if (strAux.Equals(string.Empty))
+        {
+            if (this.messageBoxLabel != null)
+                this.messageBoxLabel.gameObject.SetActive(false);
+
+            this.textMask.color = this.defaultColor;
             return;
+        }
 
         if (strAux.Length == 10)
         {

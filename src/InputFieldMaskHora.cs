@@ -66,7 +66,12 @@ public class InputFieldMaskHora : MonoBehaviour
         string strAux = this.textMask.text.Trim();
 
         if (strAux.Equals(string.Empty))
+        {
+            if (this.messageBoxLabel != null)
+                this.messageBoxLabel.gameObject.SetActive(false);
+
             return;
+        }
 
         if (strAux.Length == 5)
         {

@@ -101,9 +101,8 @@ public class PanelCadAtletaCtrl : MonoBehaviour {
 			{
 				LoadAtleta();
 			}else{
-				// An index past the end is pulled back to the last athlete; on an empty list this
-				// is -1.
-				indiceAtletaAtual = UserInfo.getUserInfo().atletas.Count-1;
+				// An index past the end is pulled back to the last athlete, or to 0 on an empty list.
+				indiceAtletaAtual = Math.Max(UserInfo.getUserInfo().atletas.Count-1, 0);
 			}
 		}
 	}

@@ -36,7 +36,7 @@ public class PanelCadastroCtrl : MonoBehaviour {
 	public void onButtonNextEvent()
 	{
 		// The index is bumped before the bounds check; when it runs past the end it is pulled back
-		// to the last event, which is -1 on an empty list.
+		// to the last event, or to 0 on an empty list.
 		indiceEventoAtual++;
 		if(nomeEvento != null && nivelEvento != null && anoEvento != null)
 		{
@@ -47,7 +47,7 @@ public class PanelCadastroCtrl : MonoBehaviour {
 				nivelEvento.text = eventos[indiceEventoAtual].eventLevel;
 				anoEvento.text = eventos[indiceEventoAtual].ano+"";
 			}else{
-				indiceEventoAtual = eventos.Count-1;
+				indiceEventoAtual = System.Math.Max(eventos.Count-1, 0);
 			}
 		}
 	}

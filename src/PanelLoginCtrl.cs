@@ -15,6 +15,8 @@ public class PanelLoginCtrl : MonoBehaviour {
 	void InitFields()
 	{
 		UserInfo.getUserInfo().load();
+		// The password is not stored, so only the login is filled in.
+		IFLogin.text = UserInfo.getUserInfo().login;
 	}
 
 	public void FixedUpdate () {
@@ -22,8 +24,8 @@ public class PanelLoginCtrl : MonoBehaviour {
 
 	public void onButtonLoginClicked()
 	{
-		// Loads first so that saving keeps the other profile fields. The credentials are stored as
-		// typed, with no check.
+		// Loads first so that saving keeps the other profile fields. The credentials are taken as
+		// typed, with no check; only the login is stored.
 		UserInfo.getUserInfo().load();
 		UserInfo.getUserInfo().login = IFLogin.text;
 		UserInfo.getUserInfo().password = IFPassword.text;

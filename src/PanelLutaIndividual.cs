@@ -193,9 +193,9 @@ public class PanelLutaIndividual : MonoBehaviour {
                 }
             }
 
-            // Round end: the timer text returns to its starting value and the next start records a
-            // new range.
-            if (minutes == 0) {
+            // Round end (a timer started at 00:00 ends on its first tick): the timer text returns to
+            // its starting value and the next start records a new range.
+            if (minutes <= 0) {
                 tempo.text = tempoInicial;
                 primeiraVez = true;
                 slider.value = 0;
@@ -408,10 +408,14 @@ public class PanelLutaIndividual : MonoBehaviour {
                 null
             );
         } else if (buttonIniciaPause.GetComponentInChildren<Text>().text.Contains(LocalizationManager.GetText("INICIA_BUTTON"))) {
+            // Typed digits are read as mmss, so "130" starts at "01:30".
             if (!tempo.text.Contains(":")) {
-                tempo.text = tempo.text.Insert(2, ":");
+                tempo.text = tempo.text.PadLeft(4, '0').Insert(2, ":");
             }
-            UserInfo.getUserInfo().competicao[indAtleta].timeFull = tempo.text;
+            // timeFull is the round's starting time, so a resume after a pause keeps it.
+            if (primeiraVez) {
+                UserInfo.getUserInfo().competicao[indAtleta].timeFull = tempo.text;
+            }
             lbAtaque.GetComponentInChildren<Button>().interactable = false;
             buttonIniciaPause.GetComponentInChildren<Text>().text = LocalizationManager.GetText("MSG_PAUSA");
             tempo.interactable = false;

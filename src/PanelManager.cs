@@ -18,7 +18,7 @@ public class PanelManager : MonoBehaviour {
     }
 
     void OnEnable() {
-        if(dictOfPanels.Count <= 1)
+        if(dictOfPanels.Count == 0)
         {
             foreach(GameObject panel in listOfPanels) {
                 dictOfPanels.Add(panel.name, panel);

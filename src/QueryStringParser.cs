@@ -15,7 +15,11 @@ public class QueryStringParser
             string[] parameters = queryString.Split('&');
             foreach (string parameter in parameters)
             {
-                string[] parameterPair = parameter.Split('=');
+                // Only the first '=' splits, so a value may hold '=' (padded encoded text).
+                string[] parameterPair = parameter.Split(new char[] { '=' }, 2);
+                // An empty part or one without '=' holds no parameter; the rest are still read.
+                if (parameterPair.Length < 2)
+                    continue;
 
                 Dictionary<string, string> keyValue = new Dictionary<string, string> ();
                 keyValue.Add(parameterPair[0], parameterPair[1]);

@@ -16,6 +16,8 @@ public class UserInfo
     public string id = string.Empty;
     public string fullName = string.Empty;
     public string login = string.Empty;
+    // Kept in memory only: the password is never written with the rest of the record.
+    [NonSerialized]
     public string password = string.Empty;
     public string email = string.Empty;
     public string celular = string.Empty;

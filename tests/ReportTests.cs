@@ -18,9 +18,10 @@ public class ReportTests : SceneTest
             "click PanelMenuAction.onButtonIndividualClicked", "click PanelLutaIndividual.onLabelAtletaCliked 0", "select PanelLutaIndividual.nomeAtletaDd 0",
             "select PanelLutaIndividual.nomeEventoDd 0", "type PanelLutaIndividual.ifNomeOponente Bia", "click PanelLutaIndividual.onButtonGravarClicked",
             "click PanelLutaIndividual.onButtonIniciaPausaClicked", "wait 2");
-        // At 01:58: APBD once (technique), BD twice (point), CAIR (foul); at 01:28: YP once.
+        // At 01:58: APBD once (technique), BD twice (point), CAIR (foul); at 01:28, after a pause: YP once.
         string screen = Run("click PanelLutaIndividual.onButtonAtaqueClicked 1", "click PanelLutaIndividual.onButtonAtaqueClicked 0",
             "click PanelLutaIndividual.onButtonAtaqueClicked 0", "click PanelLutaIndividual.onButtonFaltaDClicked 0", "wait 30",
+            "click PanelLutaIndividual.onButtonIniciaPausaClicked", "click PanelLutaIndividual.onButtonIniciaPausaClicked",
             "click PanelLutaIndividual.onButtonAtaqueClicked 2", "click PanelLutaIndividual.onButtonIniciaPausaClicked",
             "click PanelLutaIndividual.onButtonBackClicked", "click PanelMenuAction.onButtonReportClicked", "click PanelSelectReport.onButtonGerarClicked");
         string intervalo = LocalizationManager.GetText("MSG_INTERVALO");

@@ -30,6 +30,9 @@ public class RulesTests : CleanTest
         Assert.Equal((1, 1, 2), (faltas[9], faltas[21], faltas.Sum()));
         int[] soAtaque = luta.getPontosTipo(0, 0, 0);
         Assert.Equal((2, 2), (soAtaque[0], soAtaque.Sum()));
+        // The foul 9 comes right after a record of another technique.
+        Assert.Equal("9#1#ATAQUE_PONTO=0#CONTRA_ATAQUE_PONTO=0#ATAQUE_TECNICO=0#CONTRA_ATAQUE_TECNICO=0#FALTA_D=1#FALTA_E=0#",
+            luta.getTotalPontosRound(1, 9));
         luta.tipo = "Outro";
         Assert.Equal(0, luta.getPontosTipo(0, -1, 0).Sum());
 
@@ -40,6 +43,14 @@ public class RulesTests : CleanTest
         luta.getTotalPontosIntervalo(1, -1, 30);
         Assert.Equal((2, 1, 1), (luta.getPontos()[1], luta.getTecnicas()[1], luta.getFaltas()[1]));
         Assert.Equal(0, luta.getTecnicas()[3] + luta.getFaltas()[4]);
+        luta.getTotalPontosIntervalo(1, 9, 30);
+        Assert.Equal(1, luta.getFaltas().Sum());
+
+        // A point mark that older fights logged after a foul; a 30:00 timer with a tap in its last seconds.
+        CompeticaoInfo antiga = new CompeticaoInfo { luta = "1-01:59-9#PONTO#1-00:10-1#", timeFull = "30:00" };
+        Assert.EndsWith("ATAQUE_TECNICO=1#CONTRA_ATAQUE_TECNICO=0#FALTA_D=1#FALTA_E=0#", antiga.getTotalPontosRound(0));
+        Assert.Equal(61, antiga.getTotalPontosIntervalo(0, -1, 30).Length);
+        Assert.Equal(1, antiga.getTecnicas()[60]);
     }
 
     [Fact]
@@ -98,6 +109,8 @@ public class RulesTests : CleanTest
         Assert.Equal(string.Empty, QueryStringParser.GetString("MESSAGE"));
         QueryStringParser.Init("STATUS=FAIL");
         Assert.Equal(string.Empty, QueryStringParser.GetString("USER_ID"));
+        QueryStringParser.Init("STATUS=SUCCESS&MESSAGE=YWI=");
+        Assert.Equal("YWI=", QueryStringParser.GetString("MESSAGE"));
     }
 
     [Fact]

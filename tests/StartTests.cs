@@ -40,13 +40,14 @@ public class StartTests : SceneTest
     }
 
     [Fact]
-    public void LoginStoresTheCredentialsAndOpensTheMenu()
+    public void LoginStoresTheLoginButNotThePasswordAndOpensTheMenu()
     {
         string screen = LoggedIn();
         Assert.StartsWith("== PanelMenuAction", screen);
+        Assert.Equal("123", UserInfo.getUserInfo().password);
         UserInfo.getUserInfo().load();
         Assert.Equal("ana", UserInfo.getUserInfo().login);
-        Assert.Equal("123", UserInfo.getUserInfo().password);
+        Assert.Equal(string.Empty, UserInfo.getUserInfo().password);
     }
 
     [Fact]
@@ -69,7 +70,7 @@ public class StartTests : SceneTest
     [Fact]
     public void AthletesAreSavedBrowsedAndDeletedWithTheirFights()
     {
-        LoggedIn("click PanelMenuAction.onButtonCadAtletaClicked");
+        LoggedIn("click PanelMenuAction.onButtonCadAtletaClicked", "click PanelCadastroAtleta.onButtonNextAtleta", "click PanelCadastroAtleta.onButtonPreviusAtleta");
         foreach (string name in new[] { "Ana", "Bia" })
             Run("type PanelCadastroAtleta.nomeAtleta " + name, "type PanelCadastroAtleta.dtNascto 01022000", "type PanelCadastroAtleta.peso 57,x",
                 "click PanelCadastroAtleta.onButtonGravarAtletaClicked", "click MessageDialog.onButtonOkClicked");
@@ -106,13 +107,14 @@ public class StartTests : SceneTest
     [Fact]
     public void EventsAreSavedBrowsedAndDeletedWithTheirFights()
     {
-        LoggedIn("click PanelMenuAction.onButtonCadEventoClicked");
+        LoggedIn("click PanelMenuAction.onButtonCadEventoClicked", "click PanelCadastroEvento.onButtonNextEvent", "click PanelCadastroEvento.onButtonPreviusEvent");
         foreach (string name in new[] { "Open", "Copa" })
             Run("type PanelCadastroEvento.nomeEvento " + name, "type PanelCadastroEvento.anoEvento 20x4", "click PanelCadastroEvento.onButtonGravarEventoClicked",
                 "click MessageDialog.onButtonOkClicked");
         Assert.Contains(T("MSG_EVENTO_JA_CADASTRADO"), Run("click PanelCadastroEvento.onButtonGravarEventoClicked"));
         Assert.Equal(0, UserInfo.getUserInfo().eventos[0].ano);
-        Run("click MessageDialog.onButtonOkClicked", "click PanelCadastroEvento.onButtonNextEvent", "click PanelCadastroEvento.OnButtonBackClicked");
+        Assert.Contains("nomeEvento: [Copa]", Run("click MessageDialog.onButtonOkClicked", "click PanelCadastroEvento.onButtonNextEvent"));
+        Run("click PanelCadastroEvento.OnButtonBackClicked");
 
         Assert.Contains("nomeEvento: [Open]", Run("click PanelMenuAction.onButtonCadEventoClicked"));
         Assert.Contains("nomeEvento: [Copa]", Run("click PanelCadastroEvento.onButtonNextEvent"));
@@ -195,7 +197,8 @@ public class StartTests : SceneTest
         Assert.Contains(T("MSG_CONTRA_ATAQUE") + "1", screen);
         Assert.Contains(T("MSG_TOTAL_FALTA") + "1", screen);
         Assert.Contains("round: [2]", Run("click MessageDialog.onButtonCancelClicked"));
-        Run("click PanelLutaIndividual.onButtonIniciaPausaClicked", "click PanelLutaIndividual.onButtonContraAtaqueClicked 2", "wait 121");
+        // A round typed as "0" starts at 00:00 and ends on its first tick.
+        Run("type PanelLutaIndividual.tempo 0", "click PanelLutaIndividual.onButtonIniciaPausaClicked", "click PanelLutaIndividual.onButtonContraAtaqueClicked 2", "wait 1");
         screen = Run("click MessageDialog.onButtonOkClicked");
         Assert.Contains("titulo: " + T("MSG_RESUMO"), screen);
         Assert.Contains("resumo: " + T("MSG_ATAQUE_PONTO") + "1", screen);

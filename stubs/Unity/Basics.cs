@@ -157,7 +157,7 @@ namespace UnityEngine
                 List<MemberInfo> members = new List<MemberInfo>();
                 foreach (FieldInfo field in objectType.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
                 {
-                    if ((field.IsPublic || field.IsDefined(typeof(SerializeField))) && !field.IsInitOnly && Serializable(field.FieldType))
+                    if ((field.IsPublic || field.IsDefined(typeof(SerializeField))) && !field.IsInitOnly && !field.IsNotSerialized && Serializable(field.FieldType))
                         members.Add(field);
                 }
                 return members;

@@ -1,5 +1,5 @@
 // Stand-in for the iTween tweening library: ValueTo tweens a Vector2 over "time", sending "onupdate" to
-// "onupdatetarget" each frame; Stop ends every tween.
+// "onupdatetarget" each frame; Stop ends the tweens of one object.
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -34,9 +34,9 @@ public class iTween : MonoBehaviour
         running.Add(tween);
     }
 
-    public static void Stop()
+    public static void Stop(GameObject target)
     {
-        running.Clear();
+        running.RemoveAll(tween => tween.gameObject == target);
     }
 
     void Update()

@@ -412,8 +412,9 @@ public class PanelLutaIndividual : MonoBehaviour {
             if (!tempo.text.Contains(":")) {
                 tempo.text = tempo.text.PadLeft(4, '0').Insert(2, ":");
             }
-            // timeFull is the round's starting time, so a resume after a pause keeps it.
-            if (primeiraVez) {
+            // timeFull is the round's starting time, so a resume after a pause keeps it unless the
+            // timer was set higher while paused.
+            if (primeiraVez || string.CompareOrdinal(tempo.text, UserInfo.getUserInfo().competicao[indAtleta].timeFull) > 0) {
                 UserInfo.getUserInfo().competicao[indAtleta].timeFull = tempo.text;
             }
             lbAtaque.GetComponentInChildren<Button>().interactable = false;

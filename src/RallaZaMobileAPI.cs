@@ -42,7 +42,7 @@ public class RallaZaMobileAPI : MonoBehaviour
         else
         {
             urlFirstServer      = PlatformConfig.urlDebugBase + "/" + PlatformConfig.urlService;
-            OpenSessionOpenSession();
+            OpenSession();
         }
     }
 
@@ -60,11 +60,11 @@ public class RallaZaMobileAPI : MonoBehaviour
         {
             urlFirstServer      = QueryStringParser.GetString("ADDRESS") + "/" + PlatformConfig.urlService;
 
-            OpenSessionOpenSession();
+            OpenSession();
         }
     }
 
-    public void OpenSessionOpenSession()
+    public void OpenSession()
     {
         if(!sessionOpened)
             SendHello();

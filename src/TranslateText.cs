@@ -52,15 +52,15 @@ public class LocalizationManager : MonoBehaviour {
     public static void LoadLocalization() {
 
         if (Application.systemLanguage == SystemLanguage.Portuguese) {
-            JsonUtility.FromJsonOverwrite(instance.listOfLocalizationFiles[1].text, instance.listOfTextNod);
+            JsonUtility.FromJsonOverwrite(instance.listOfLocalizationFiles[PORTUGUESE].text, instance.listOfTextNod);
         } else {
-            JsonUtility.FromJsonOverwrite(instance.listOfLocalizationFiles[0].text, instance.listOfTextNod);
+            JsonUtility.FromJsonOverwrite(instance.listOfLocalizationFiles[ENGLISH].text, instance.listOfTextNod);
         }
         Debug.Log ("Tradutor Carregado com sucesso");
     }
 
     public static string GetText(string key) {
-        if(instance != null && !instance.notExecute && instance != null)  
+        if(instance != null && !instance.notExecute)  
         {
             foreach (TextNod textNod in instance.listOfTextNod.list) {
                 if (textNod.key == key)

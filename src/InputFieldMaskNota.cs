@@ -28,7 +28,7 @@ public class InputFieldMaskNota : MonoBehaviour
             inputField = this.gameObject.GetComponent<InputField>();
             textDefault = inputField.textComponent;
 
-            GameObject g = Instantiate(textDefault.gameObject) as GameObject;
+            GameObject g = Instantiate(textDefault.gameObject);
             g.name = "TextMask";
             g.transform.SetParent(textDefault.transform.parent, false);
             g.transform.position = textDefault.transform.position;

@@ -47,7 +47,7 @@ public class PanelLutaIndividual : MonoBehaviour {
     private int contadorAtaquePontoD;
     private int contadorAtaquePontoE;
 
-    private int indAtleta, lastAtaque;
+    private int indCompeticao, lastAtaque;
     private DateTime tempoDbClick = DateTime.Now;
     private TimeSpan ts = new TimeSpan();
     private bool foiDlClick; // para evitar o terceiro click
@@ -139,16 +139,15 @@ public class PanelLutaIndividual : MonoBehaviour {
     /// </summary>
     void atualiza() {
         if (tempo.text != string.Empty) {
-            int horas = 0;
-            int minutes = 0;
+            int minutos = 0;
+            int segundos = 0;
             int res = 0;
             int u = 2;               
 
             // The first two characters are treated as minutes and multiplied by 60, so "02:00"
             // gives 120; the text must be at least 5 characters once the colon is inserted.
-            string time = tempo.text.Substring(0, 2); //recupera o hh
-            if (int.TryParse(tempo.text.Substring(0, 2), out horas)) {
-                horas *= 60;
+            if (int.TryParse(tempo.text.Substring(0, 2), out minutos)) {
+                minutos *= 60;
             }     
 
             // A colon is inserted when missing, so typed input such as "0130" becomes "01:30"
@@ -157,14 +156,14 @@ public class PanelLutaIndividual : MonoBehaviour {
                 tempo.text = tempo.text.Insert(2, ":");
             }
 
-            if (int.TryParse(tempo.text.Substring(3, 2), out minutes)) {
-                minutes += horas;
+            if (int.TryParse(tempo.text.Substring(3, 2), out segundos)) {
+                segundos += minutos;
             }
 
             // On the first tick of a round, the slider range and the starting text are captured,
             // so the round can be restored to the same length when it ends.
             if (primeiraVez) {
-                slider.maxValue = minutes;
+                slider.maxValue = segundos;
                 slider.direction = Slider.Direction.RightToLeft;
                 tempoInicial = tempo.text;
                 primeiraVez = false;
@@ -172,20 +171,20 @@ public class PanelLutaIndividual : MonoBehaviour {
 
             // The value is decremented before display, so "02:00" first shows "01:59", and the
             // value reaches 0 after 120 ticks.
-            minutes--;
-            slider.value = minutes;
+            segundos--;
+            slider.value = segundos;
 
-            if (minutes < 60) {
-                if (minutes < 10) {
-                    tempo.text = "00:0" + minutes;
+            if (segundos < 60) {
+                if (segundos < 10) {
+                    tempo.text = "00:0" + segundos;
                 } else {
-                    tempo.text = "00:" + minutes;
+                    tempo.text = "00:" + segundos;
                 }
             } else {
                 // Converts seconds back to MM:SS, e.g. 125 gives res 2 and dif 5, shown as
                 // "02:05".
-                res = minutes / 60;
-                int dif = minutes - (res * 60);
+                res = segundos / 60;
+                int dif = segundos - (res * 60);
                 if (res < 10) {
                     tempo.text = "0" + res + ":" + (dif < 10 ? "0" + dif : string.Empty + dif);
                 } else {
@@ -195,7 +194,7 @@ public class PanelLutaIndividual : MonoBehaviour {
 
             // Round end (a timer started at 00:00 ends on its first tick): the timer text returns to
             // its starting value and the next start records a new range.
-            if (minutes <= 0) {
+            if (segundos <= 0) {
                 tempo.text = tempoInicial;
                 primeiraVez = true;
                 slider.value = 0;
@@ -216,7 +215,7 @@ public class PanelLutaIndividual : MonoBehaviour {
                 // getTotalPontosRound returns a "KEY=value#" string; each field is found by its
                 // key, and the offsets 13, 20, 15, 22, 8 are the lengths of those keys including
                 // "=".
-                string total = UserInfo.getUserInfo().competicao[indAtleta].getTotalPontosRound(roundInt);
+                string total = UserInfo.getUserInfo().competicao[indCompeticao].getTotalPontosRound(roundInt);
 
                 int i = total.IndexOf("ATAQUE_PONTO=") + 13;
                 total = total.Substring(i);
@@ -355,13 +354,13 @@ public class PanelLutaIndividual : MonoBehaviour {
     public void onButtonGenericoAtaqueClicked(int ataque, int indice) {
         ts = DateTime.Now - tempoDbClick;
         if (lastAtaque == ataque + indice && ts.TotalMilliseconds < tempoMiliSegundoDbClick && !foiDlClick) {            
-            UserInfo.getUserInfo().competicao[indAtleta].luta += "PONTO" + "#";
+            UserInfo.getUserInfo().competicao[indCompeticao].luta += "PONTO" + "#";
             foiDlClick = true;
             Handheld.Vibrate();
         } else {  
             // Log entry format is "round-time-code#", where code is the base offset plus the
             // button index.
-            UserInfo.getUserInfo().competicao[indAtleta].luta += round.text + "-" + tempo.text + "-" + (ataque + indice) + "#";
+            UserInfo.getUserInfo().competicao[indCompeticao].luta += round.text + "-" + tempo.text + "-" + (ataque + indice) + "#";
             foiDlClick = false;
         }
 
@@ -372,7 +371,7 @@ public class PanelLutaIndividual : MonoBehaviour {
     }
 
     public void onButtonGenericoFaltaClicked(int ataque, int indice) {
-        UserInfo.getUserInfo().competicao[indAtleta].luta += round.text + "-" + tempo.text + "-" + (ataque + indice) + "#";
+        UserInfo.getUserInfo().competicao[indCompeticao].luta += round.text + "-" + tempo.text + "-" + (ataque + indice) + "#";
         lastAtaque = ataque + indice;
     }
 
@@ -414,8 +413,8 @@ public class PanelLutaIndividual : MonoBehaviour {
             }
             // timeFull is the round's starting time, so a resume after a pause keeps it unless the
             // timer was set higher while paused.
-            if (primeiraVez || string.CompareOrdinal(tempo.text, UserInfo.getUserInfo().competicao[indAtleta].timeFull) > 0) {
-                UserInfo.getUserInfo().competicao[indAtleta].timeFull = tempo.text;
+            if (primeiraVez || string.CompareOrdinal(tempo.text, UserInfo.getUserInfo().competicao[indCompeticao].timeFull) > 0) {
+                UserInfo.getUserInfo().competicao[indCompeticao].timeFull = tempo.text;
             }
             lbAtaque.GetComponentInChildren<Button>().interactable = false;
             buttonIniciaPause.GetComponentInChildren<Text>().text = LocalizationManager.GetText("MSG_PAUSA");
@@ -460,31 +459,31 @@ public class PanelLutaIndividual : MonoBehaviour {
     }
 
     /// <summary>
-    /// Creates a new competition record whose codigo equals its list index, so indAtleta can index
+    /// Creates a new competition record whose codigo equals its list index, so indCompeticao can index
     /// competicao directly. Each save appends a new record.
     /// </summary>
     public void onButtonGravarClicked() {
         if (nomeAtletaDd.options.Count > 0 && nomeEventoDd.options.Count > 0 && nomeAtletaDd.options[nomeAtletaDd.value].text != string.Empty && nomeEventoDd.options[nomeEventoDd.value].text != string.Empty) {
             CompeticaoInfo comp = new CompeticaoInfo();
             comp.codigo = UserInfo.getUserInfo().competicao.Count;
-            indAtleta = comp.codigo;
+            indCompeticao = comp.codigo;
             UserInfo.getUserInfo().competicao.Add(comp);
-            UserInfo.getUserInfo().competicao[indAtleta].data = DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss");
-            UserInfo.getUserInfo().competicao[indAtleta].nome = nomeAtletaDd.options[nomeAtletaDd.value].text;
+            UserInfo.getUserInfo().competicao[indCompeticao].data = DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss");
+            UserInfo.getUserInfo().competicao[indCompeticao].nome = nomeAtletaDd.options[nomeAtletaDd.value].text;
             EventoInfo eve = UserInfo.getUserInfo().recuperaEvento(nomeEventoDd.options[nomeEventoDd.value].text);
-            UserInfo.getUserInfo().competicao[indAtleta].anoEvento = eve.ano.ToString();
-            UserInfo.getUserInfo().competicao[indAtleta].nivelEvento = eve.eventLevel;
-            UserInfo.getUserInfo().competicao[indAtleta].nomeEvento = eve.eventName;
+            UserInfo.getUserInfo().competicao[indCompeticao].anoEvento = eve.ano.ToString();
+            UserInfo.getUserInfo().competicao[indCompeticao].nivelEvento = eve.eventLevel;
+            UserInfo.getUserInfo().competicao[indCompeticao].nomeEvento = eve.eventName;
 
             // A weight that cannot be parsed is stored as 0.
-            double oDbl = 0.0;             
-            double.TryParse(ifPesoAtleta.text, out oDbl);
-            UserInfo.getUserInfo().competicao[indAtleta].peso = oDbl;
+            double peso = 0.0;             
+            double.TryParse(ifPesoAtleta.text, out peso);
+            UserInfo.getUserInfo().competicao[indCompeticao].peso = peso;
 
-            lbAtaque.text = UserInfo.getUserInfo().competicao[indAtleta].nome;
-            UserInfo.getUserInfo().competicao[indAtleta].tipo = Constants.ORIGEM_PEDIDO;
-            UserInfo.getUserInfo().competicao[indAtleta].nomeOponente = ifNomeOponente.text;
-            lbContraAtaque.text = UserInfo.getUserInfo().competicao[indAtleta].nomeOponente;
+            lbAtaque.text = UserInfo.getUserInfo().competicao[indCompeticao].nome;
+            UserInfo.getUserInfo().competicao[indCompeticao].tipo = Constants.ORIGEM_PEDIDO;
+            UserInfo.getUserInfo().competicao[indCompeticao].nomeOponente = ifNomeOponente.text;
+            lbContraAtaque.text = UserInfo.getUserInfo().competicao[indCompeticao].nomeOponente;
             panelAtleta.gameObject.SetActive(false);
 
             UserInfo.getUserInfo().save();

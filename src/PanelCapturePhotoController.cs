@@ -50,23 +50,23 @@ public class PanelCapturePhotoController : MonoBehaviour
     {
         CameraController.Instance.Resume();
         
-        StartCoroutine(UploadResidenseProve());
+        StartCoroutine(CapturePhoto());
     }
     
-    private IEnumerator UploadResidenseProve()
+    private IEnumerator CapturePhoto()
     {
         yield return new WaitForEndOfFrame();
         
         WebCamTexture currentFrameTexture = (WebCamTexture)CameraController.Instance.photoFrame.mainTexture;
 
-        Texture2D textureOrigianl = new Texture2D(currentFrameTexture.width, currentFrameTexture.height, TextureFormat.RGB24, false);
-        textureOrigianl.SetPixels(currentFrameTexture.GetPixels());
-        textureOrigianl.Apply();
+        Texture2D textureOriginal = new Texture2D(currentFrameTexture.width, currentFrameTexture.height, TextureFormat.RGB24, false);
+        textureOriginal.SetPixels(currentFrameTexture.GetPixels());
+        textureOriginal.Apply();
         
-        Mat imgMatRotated       = new Mat(textureOrigianl.height, textureOrigianl.width, CvType.CV_8UC4);
-        Mat imgMatOrigem        = new Mat(textureOrigianl.height, textureOrigianl.width, CvType.CV_8UC4);
+        Mat imgMatRotated       = new Mat(textureOriginal.height, textureOriginal.width, CvType.CV_8UC4);
+        Mat imgMatOrigem        = new Mat(textureOriginal.height, textureOriginal.width, CvType.CV_8UC4);
         
-        Utils.texture2DToMat(textureOrigianl, imgMatOrigem);
+        Utils.texture2DToMat(textureOriginal, imgMatOrigem);
         
         float angle             = 0;
         Point center            = new Point(imgMatOrigem.cols() * 0.5f, imgMatOrigem.rows() * 0.5f);
@@ -135,8 +135,8 @@ public class PanelCapturePhotoController : MonoBehaviour
 
             int holder                      = listOfFaceRects[0].height + criticalTrimHeight * 4;
 
-            if(holder + atletaInfo.positionFaceY >= textureOrigianl.height)
-               holder                       = textureOrigianl.height - (atletaInfo.positionFaceY + 1);
+            if(holder + atletaInfo.positionFaceY >= textureOriginal.height)
+               holder                       = textureOriginal.height - (atletaInfo.positionFaceY + 1);
 
             atletaInfo.heightFace           = holder;    
 

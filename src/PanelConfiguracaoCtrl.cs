@@ -10,7 +10,7 @@ public class PanelConfiguracaoCtrl : MonoBehaviour {
 	/// Index of the current tab. After the sixth tab it is set to -1, so the next press wraps to
 	/// tab 0.
 	/// </summary>
-	private int IndInt = 0;
+	private int indiceAba = 0;
 
 	private void carregar()
 	{
@@ -54,10 +54,10 @@ public class PanelConfiguracaoCtrl : MonoBehaviour {
 
 	public void onButtonProximoClicked()
 	{
-		onButtonAbaClicked(IndInt+=1);
-		if(IndInt == 5)
+		onButtonAbaClicked(indiceAba+=1);
+		if(indiceAba == 5)
 		{
-			IndInt = -1;
+			indiceAba = -1;
 		}
 	}
 

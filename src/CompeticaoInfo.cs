@@ -487,58 +487,58 @@ public class CompeticaoInfo
     /// attack, 2 attack foul, 3 counter-attack, 4 counter-attack foul. The attack, fight and
     /// referee panels each have these four groups, and any index below POS_CHUTE_ATAQUE gives 0.
     /// </summary>
-    private int getTipoTecnica(int count)
+    private int getTipoTecnica(int tecnica)
     {
         //Ataque
-        if (ChuteDescricao.POS_CHUTE_ATAQUE <= count && count < ChuteDescricao.POS_FALTA_ATAQUE)
+        if (ChuteDescricao.POS_CHUTE_ATAQUE <= tecnica && tecnica < ChuteDescricao.POS_FALTA_ATAQUE)
         {
             return 1; //chute direto
         }
-        else if (ChuteDescricao.POS_FALTA_ATAQUE <= count && count < ChuteDescricao.POS_CHUTE_CONTRA_ATAQUE)
+        else if (ChuteDescricao.POS_FALTA_ATAQUE <= tecnica && tecnica < ChuteDescricao.POS_CHUTE_CONTRA_ATAQUE)
         {
             return 2; //chute falta direto
         }
-        else if (ChuteDescricao.POS_CHUTE_CONTRA_ATAQUE <= count && count < ChuteDescricao.POS_FALTA_CONTRA_ATAQUE)
+        else if (ChuteDescricao.POS_CHUTE_CONTRA_ATAQUE <= tecnica && tecnica < ChuteDescricao.POS_FALTA_CONTRA_ATAQUE)
         {
             return 3; //chute contra ataque direto
         }
-        else if (ChuteDescricao.POS_FALTA_CONTRA_ATAQUE <= count && count < ChuteDescricao.POS_CHUTE_LUTA)
+        else if (ChuteDescricao.POS_FALTA_CONTRA_ATAQUE <= tecnica && tecnica < ChuteDescricao.POS_CHUTE_LUTA)
         {
             return 4; //chute falta contra ataque direto
         }
         else
         //Luta
-        if (ChuteDescricao.POS_CHUTE_LUTA <= count && count < ChuteDescricao.POS_FALTA_ADVERSARIO_D)
+        if (ChuteDescricao.POS_CHUTE_LUTA <= tecnica && tecnica < ChuteDescricao.POS_FALTA_ADVERSARIO_D)
         {
             return 1;//chute direto
         }
-        else if (ChuteDescricao.POS_FALTA_ADVERSARIO_D <= count && count < ChuteDescricao.POS_CHUTE_LUTA_ADVERSARIO)
+        else if (ChuteDescricao.POS_FALTA_ADVERSARIO_D <= tecnica && tecnica < ChuteDescricao.POS_CHUTE_LUTA_ADVERSARIO)
         {
             return 2; //chute falta direto
         }
-        else if (ChuteDescricao.POS_CHUTE_LUTA_ADVERSARIO <= count && count < ChuteDescricao.POS_FALTA_ADVERSARIO_E)
+        else if (ChuteDescricao.POS_CHUTE_LUTA_ADVERSARIO <= tecnica && tecnica < ChuteDescricao.POS_FALTA_ADVERSARIO_E)
         {
             return 3; //chute contra ataque direto
         }
-        else if (ChuteDescricao.POS_FALTA_ADVERSARIO_E <= count && count < ChuteDescricao.POS_CHUTE_ARBITRO)
+        else if (ChuteDescricao.POS_FALTA_ADVERSARIO_E <= tecnica && tecnica < ChuteDescricao.POS_CHUTE_ARBITRO)
         {
             return 4;//chute falta contra ataque direto
         }
         else
         //Arbitro
-        if (ChuteDescricao.POS_CHUTE_ARBITRO <= count && count < ChuteDescricao.POS_FALTA_ARBITRO)
+        if (ChuteDescricao.POS_CHUTE_ARBITRO <= tecnica && tecnica < ChuteDescricao.POS_FALTA_ARBITRO)
         {
             return 1;//chute direto
         }
-        else if (ChuteDescricao.POS_FALTA_ARBITRO <= count && count < ChuteDescricao.POS_CHUTE_ARBITRO_1)
+        else if (ChuteDescricao.POS_FALTA_ARBITRO <= tecnica && tecnica < ChuteDescricao.POS_CHUTE_ARBITRO_1)
         {
             return 2; //chute falta direto
         }
-        else if (ChuteDescricao.POS_CHUTE_ARBITRO_1 <= count && count < ChuteDescricao.POS_FALTA_ARBITRO_1)
+        else if (ChuteDescricao.POS_CHUTE_ARBITRO_1 <= tecnica && tecnica < ChuteDescricao.POS_FALTA_ARBITRO_1)
         {
             return 3; //chute contra ataque direto
         }
-        else if (count >= ChuteDescricao.POS_FALTA_ARBITRO_1)
+        else if (tecnica >= ChuteDescricao.POS_FALTA_ARBITRO_1)
         {
             return 4;//chute falta contra ataque direto
         }
